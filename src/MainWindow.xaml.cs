@@ -393,6 +393,7 @@ namespace DT_195
 
             // Byte 6 carries the command code; payload bytes start at offset 7.
             byte Cmd = readBuff[6];
+            meterParser2.meterData.Cmd = Cmd;
             switch (Cmd)
             {
                 case 0x3C: //60 是否硬件循环记录

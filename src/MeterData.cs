@@ -245,7 +245,7 @@ namespace DT_195
 
             if (index != 0)
             {
-                if (index > 1)
+                if (index > 0)
                     m_buffer.RemoveRange(0, index);
             }
 

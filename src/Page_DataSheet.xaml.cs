@@ -980,6 +980,36 @@ namespace DT_195
         }
         #endregion
         
+        /// <summary>
+        /// Shows the nearest point of a visible curve under the mouse in the tooltip, in the form
+        /// of MainWindow.zedControl1_PointValueEvent; elsewhere the tooltip closes. Point i of a
+        /// curve is row i of its quantity's list.
+        /// </summary>
+        private void ZedControl1_MouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            CurveList visibleCurves = new CurveList();
+            for (int i = 0; i < CurrentCurveList.Count; i++)
+            {
+                if (zedControl1.GraphPane.CurveList[i].IsVisible)
+                    visibleCurves.Add(zedControl1.GraphPane.CurveList[i]);
+            }
+            CurveItem curve;
+            int iPt;
+            if (zedControl1.GraphPane.FindNearestPoint(new PointF(e.X, e.Y), visibleCurves, out curve, out iPt))
+            {
+                ObservableCollection<ListData>[] rows = { ObsVPeakColect, ObsVColect, ObsIPeakColect, ObsIColect,
+                    ObsKWColect, ObskVAColect, ObsKWhColect, ObsPFColect, ObsHzColect };
+                ListData row = rows[CurrentCurveList[zedControl1.GraphPane.CurveList.IndexOf(curve)]][iPt];
+                tootip.Content = $"No.:{iPt + 1}\r\n{this.FindResource("strTime")}:{row.Time}\r\n" +
+                    $"{this.FindResource("strValue")}:{row.Value}\r\n{this.FindResource("strUnit")}:{row.Unit}";
+                tootip.IsOpen = true;
+            }
+            else
+            {
+                tootip.IsOpen = false;
+            }
+        }
+
         #region 截圖，保存圖片是png格式
         /// <summary>
         /// Saves the rendered chart as a PNG via a file dialog. Any exception is shown in a message
