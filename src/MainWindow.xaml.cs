@@ -365,6 +365,7 @@ namespace DT_195
                         // Dropping the finished frame here keeps its bytes out of the next
                         // download.
                         meterParser2.m_buffer.Clear();
+                        TimeOutTimer2.Stop();
                         progressWindow.Hide();
                         // Re-enables the group request that was disabled when the data request was
                         // sent.
@@ -876,6 +877,7 @@ namespace DT_195
                                 // Cleared before ShowDialog, so queued receive handlers only add
                                 // rows after the clear.
                                 Common.ObsCollect.Clear();
+                                TimeOutTimer2.Start();
                                 progressWindow.ShowDialog();
                             }
                             else
