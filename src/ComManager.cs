@@ -33,13 +33,12 @@ namespace DT_195
         {
             try
             {
-                comPort.DataReceived += ComPort_DataReceived;
                 comPort.Open();
+                comPort.DataReceived += ComPort_DataReceived;
                 return true;
             }
             catch (Exception ex)
             {
-                comPort.DataReceived -= ComPort_DataReceived;
                 ReportError(ex);
                 return false;
             }
