@@ -70,9 +70,8 @@ namespace DT_195
 
         private static void ActivateOtherWindow()
         {
-            // A new MainWindow is built only to read its title, which the running window must
-            // share for FindWindow to match.
-            MainWindow mmw = new MainWindow();
+            // The running window's title is what FindWindow matches.
+            MainWindow mmw = (MainWindow)Current.MainWindow;
             string title = mmw.Title;
             IntPtr mainWindow = FindWindow(null, title);
             if (mainWindow != IntPtr.Zero)

@@ -548,6 +548,7 @@ namespace DT_195
         {
             UpdatePogress(100,100);
             TimeOutTimer2.Stop();
+            progressWindow.Hide();
             btnTest2.IsEnabled = true;
 
             var msg1 = this.FindResource("msgTimeout") as string;
@@ -696,6 +697,8 @@ namespace DT_195
                 cbo_COM.SelectedIndex = 0;
                 staConnector.Content = cbo_COM.Items[0];
                 string strPortName = cbo_COM.SelectedItem.ToString();
+                if (comMgr != null)
+                    comMgr.ClosePort();
                 comMgr = new ComManager(strPortName);
                 comMgr.CurrentTransmissionType = ComManager.TransmissionType.Hex;
                 ReceiveDataInd = new ComManager.FP_ReceiveDataInd(RxDataHandler);
@@ -870,7 +873,7 @@ namespace DT_195
                             comMgr.WriteData(send);
 
                             // The data request is modal until ActivationTimer hides the dialog,
-                            // and it has no retry timer. The silence check ends it instead.
+                            // and it has no retry timer. TimeOutTimer2 ends it if no data arrives.
                             if (btntag.Name == "btnTest3")
                             {
                                 btnTest2.IsEnabled = false;
@@ -1127,9 +1130,16 @@ namespace DT_195
 
                                 if (isData)
                                 {
+                                    int no;
+                                    if (str.Length < 7 || !int.TryParse(str[0], out no))
+                                    {
+                                        MessageBox.Show(this.FindResource("msgFileError").ToString());
+                                        sr.Close();
+                                        return;
+                                    }
                                     ListData detail = new ListData()
                                     {
-                                        No = int.Parse(str[0]),
+                                        No = no,
                                         Value = str[1],
                                         Unit = str[2],
                                         Flag = str[3],
@@ -1157,7 +1167,7 @@ namespace DT_195
                                     }
                                     else
                                     {
-                                        if (num >= 5)
+                                        if (num >= 5 || sr.Peek() < 0)
                                         {
                                             //不符合条件
                                             MessageBox.Show(this.FindResource("msgFileError").ToString());

@@ -918,7 +918,7 @@ namespace DT_195
             // they stay 0.
             if (zedControl1.GraphPane.YAxisList.Count != 1)
             {
-                axis2Width = zedControl1.GraphPane.YAxisList[1].CalcSpace(zedControl1.CreateGraphics(), zedControl1.GraphPane, zedControl1.GraphPane.CalcScaleFactor(), out axis2Width);
+                axis2Width = zedControl1.GraphPane.YAxisList[1].CalcSpace(e.Graphics, zedControl1.GraphPane, zedControl1.GraphPane.CalcScaleFactor(), out axis2Width);
                 axis3Width = zedControl1.GraphPane.Y2AxisList[0].CalcSpace(e.Graphics, zedControl1.GraphPane, zedControl1.GraphPane.CalcScaleFactor(), out axis3Width);
             }
             // Widths become fractions of the pane width, because the labels use AxisXYScale
@@ -930,12 +930,14 @@ namespace DT_195
 
             // Shifts the first label right by half the width of each visible label on the left
             // side, so the texts for slots 0 and 2 do not overlap.
+            Font labelFont = new Font("Arial", 12 * mFontSize);
             if (zedControl1.GraphPane.CurveList[2].IsVisible)
                 extraOffset += e.Graphics.MeasureString
-                        (zedControl1.GraphPane.CurveList[2].Tag.ToString(), new Font("Arial", 12 * mFontSize)).Width / (zedControl1.GraphPane.Rect.Width * 2);
+                        (zedControl1.GraphPane.CurveList[2].Tag.ToString(), labelFont).Width / (zedControl1.GraphPane.Rect.Width * 2);
             if (zedControl1.GraphPane.CurveList[0].IsVisible)
                 extraOffset += e.Graphics.MeasureString
-                        (zedControl1.GraphPane.CurveList[0].Tag.ToString(), new Font("Arial", 12 * mFontSize)).Width / (zedControl1.GraphPane.Rect.Width * 2);
+                        (zedControl1.GraphPane.CurveList[0].Tag.ToString(), labelFont).Width / (zedControl1.GraphPane.Rect.Width * 2);
+            labelFont.Dispose();
 
             // Clearing first stops labels from piling up, since this handler runs on every
             // repaint.
@@ -1050,6 +1052,8 @@ namespace DT_195
                         // Image.Save picks the format from the file name; the dialog filter offers
                         // only *.png.
                         image.Save(sfd.FileName);
+                        image.Dispose();
+                        bm.Dispose();
                     }
                     else
                     {
@@ -1062,6 +1066,8 @@ namespace DT_195
                         dest_gp.DrawImage(bm, new System.Drawing.Rectangle(0, 0, image_width, image_height), new System.Drawing.Rectangle((zedControl1.Width - image_width) / 2, 0, image_width, image_height), System.Drawing.GraphicsUnit.Pixel);
                         dest_gp.Dispose();
                         image.Save(sfd.FileName);
+                        image.Dispose();
+                        bm.Dispose();
                     }
                 }
             }

@@ -56,7 +56,10 @@ namespace DT_195
         {
             config = new DevSetting();
             config.CirculateLogging = btnLogOn.IsChecked == true;
-            // Needs a selected number; minutes are stored as seconds, e.g. 5 minutes becomes 300.
+            // Without a selected number OK does nothing; minutes are stored as seconds, e.g. 5
+            // minutes becomes 300.
+            if (txtSampleTime.SelectedItem == null)
+                return;
             int stime = int.Parse(txtSampleTime.SelectedItem.ToString());
             stime = txtSampleTimeUnit.SelectedIndex == 0 ? stime : stime * 60;
             config.SampleTime = stime;
