@@ -155,31 +155,30 @@ namespace DT_195
                             }
 
                             var groupLst = meterParser2.meterData.Group;
-                            var detailData = detail;
                             ListData tempItem = new ListData();
                             // Values interleave group by group. With 9 groups, the 10th value
                             // (Data.Count = 10) is row No 2 and belongs to group (10 - 1) % 9 = 0.
                             tempItem.No = (meterParser2.meterData.Data.Count - 1) / meterParser2.meterData.Group.Count + 1;
                             tempItem.OriginValue = detail.Value;
-                            switch (detailData.DecType)
+                            switch (detail.DecType)
                             {
                                 case 0xff:
                                     {
-                                        tempItem.Value = detailData.Value.ToString(
-                                            $"F{2}");
+                                        tempItem.Value = detail.Value.ToString(
+                                            "F2");
                                     }
                                     break;
                                 default:
                                     {
-                                        if (detailData.DecType <= 3)
+                                        if (detail.DecType <= 3)
                                         {
                                             tempItem.Value =
-                                                detailData.Value.ToString(
-                                                    $"F{detailData.DecType}");
+                                                detail.Value.ToString(
+                                                    $"F{detail.DecType}");
                                         }
                                         else
                                         {
-                                            DisplayMsg(MsgType.Error, "未识别小数位：0x" + Convert.ToString(detailData.DecType, 16));
+                                            DisplayMsg(MsgType.Error, "未识别小数位：0x" + Convert.ToString(detail.DecType, 16));
                                         }
                                     }
                                     break;
@@ -198,7 +197,6 @@ namespace DT_195
                                 // interval in milliseconds. Row 3 at a 0.5 s interval lands 3 *
                                 // 500 = 1500 ms after the group timestamp.
                                 tempItem.Timestamp = groupLst[x].Timestamp + (uint)((meterParser2.meterData.Data.Count - 1) / count * groupLst[x].SamplingTime * 1000);
-                                var t1 = TimeHelp.ConvertStringToDateTime(tempItem.Timestamp.ToString());
                                 // Intervals of 1 s or more show whole seconds (Mode 0). From 0.1 s
                                 // up to 1 s they show milliseconds (Mode 1), and below 0.1 s also
                                 // milliseconds (Mode 2).
@@ -274,7 +272,7 @@ namespace DT_195
                                     else
                                     {
                                         item.Value = item.OriginValue.ToString(
-                                            $"F{1}");
+                                            "F1");
                                     }
                                 }
                             }
@@ -293,7 +291,7 @@ namespace DT_195
                                     else
                                     {
                                         item.Value = item.OriginValue.ToString(
-                                            $"F{1}");
+                                            "F1");
                                     }
                                 }
                             }
@@ -314,7 +312,7 @@ namespace DT_195
                                         else
                                         {
                                             item.Value = item.OriginValue.ToString(
-                                                $"F{1}");
+                                                "F1");
                                         }
                                     }
                                     else
@@ -326,7 +324,7 @@ namespace DT_195
                                         else
                                         {
                                             item.Value = item.OriginValue.ToString(
-                                                $"F{1}");
+                                                "F1");
                                         }
                                     }
                                 }
@@ -341,7 +339,7 @@ namespace DT_195
                                         else
                                         {
                                             item.Value = item.OriginValue.ToString(
-                                                $"F{1}");
+                                                "F1");
                                         }
                                     }
                                     else
@@ -353,7 +351,7 @@ namespace DT_195
                                         else
                                         {
                                             item.Value = item.OriginValue.ToString(
-                                                $"F{1}");
+                                                "F1");
                                         }
                                     }
                                 }
@@ -410,8 +408,7 @@ namespace DT_195
                     break;
                 case 0x3E: //62 采样间隔
                     // Read in host byte order from offset 7 and truncated to whole units.
-                    float f3 = BitConverter.ToSingle(readBuff, 7);
-                    LastDevSetting.SampleTime = (int)f3;
+                    LastDevSetting.SampleTime = (int)BitConverter.ToSingle(readBuff, 7);
                     break;
                 case 0x0F: //15自动断电
                     // Both bytes at 0xFF mean auto power off is disabled; any other value means
@@ -467,8 +464,7 @@ namespace DT_195
                         temp2[2] = readBuff[12];
                         temp2[1] = readBuff[13];
                         temp2[0] = readBuff[14];
-                        float sumpleTime = Common.GetFloat(temp2, 0, false);
-                        meterParser2.meterData.SamplingTime = sumpleTime;
+                        meterParser2.meterData.SamplingTime = Common.GetFloat(temp2, 0, false);
 
                         //产品组数
                         meterParser2.meterData.GroupCount = readBuff[20];
@@ -551,9 +547,9 @@ namespace DT_195
             progressWindow.Hide();
             btnTest2.IsEnabled = true;
 
-            var msg1 = this.FindResource("msgTimeout") as string;
-            MessageBox.Show(msg1);
-            DisplayMsg(MsgType.Error, msg1 + IsConnect);
+            var msg = this.FindResource("msgTimeout") as string;
+            MessageBox.Show(msg);
+            DisplayMsg(MsgType.Error, msg + IsConnect);
         }
 
         private string zedControl1_PointValueEvent(ZedGraphControl sender, GraphPane pane, CurveItem curve, int iPt)
@@ -564,11 +560,11 @@ namespace DT_195
                 // The tooltip takes its time label and value by point index; bar curves get an
                 // empty string.
                 string time = pane.XAxis.Scale.TextLabels[iPt];
-                var t1= this.FindResource("strTime") as string;
-                var t2 = this.FindResource("strValue") as string;
-                var t3 = this.FindResource("strUnit") as string;
+                var timeLabel = this.FindResource("strTime") as string;
+                var valueLabel = this.FindResource("strValue") as string;
+                var unitLabel = this.FindResource("strUnit") as string;
                 var unit = pane.CurveList[0].Label.Text;
-                temp = $"No.:{iPt+1}\r\n{t1}:{time}\r\n{t2}:{Common.ObsCurveColect[iPt].Value}\r\n{t3}:{unit}";
+                temp = $"No.:{iPt+1}\r\n{timeLabel}:{time}\r\n{valueLabel}:{Common.ObsCurveColect[iPt].Value}\r\n{unitLabel}:{unit}";
             }
             return temp;
         }
@@ -703,7 +699,6 @@ namespace DT_195
                 comMgr.CurrentTransmissionType = ComManager.TransmissionType.Hex;
                 ReceiveDataInd = new ComManager.FP_ReceiveDataInd(RxDataHandler);
                 comMgr.DisplayMsgCallback = new DisplayMsgDelegate(DisplayMsg);
-                comMgr.DisplayMsgCallback = new DisplayMsgDelegate(DisplayMsg);
 
                 if (comMgr.OpenPort())
                 {
@@ -726,7 +721,7 @@ namespace DT_195
             {
                 var msg = this.FindResource("msgNotFound") as string;
                 DisplayMsg(MsgType.Status,
-                    string.Format(msg));
+                    msg);
             }
         }
 
@@ -771,7 +766,7 @@ namespace DT_195
         /// </summary>
         void DisplayMsg(MsgType msgType, string msg)
         {
-            var task = Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                 this.Dispatcher.BeginInvoke((Action)(() =>
                 {
@@ -944,7 +939,7 @@ namespace DT_195
                 if (bRet == true)
                 {
                     // Export runs off the UI thread; the sheet's list is read inside the task.
-                    var task = Task.Factory.StartNew(() =>
+                    Task.Factory.StartNew(() =>
                     {
                         string fileName = sf.FileName;
                         ModelHandler<Cut_ListData> modelHandler = new ModelHandler<Cut_ListData>();
@@ -976,21 +971,21 @@ namespace DT_195
                             MessageBox.Show(str, "", MessageBoxButton.OK, MessageBoxImage.Error);
                         }
                     });
-                };
+                }
             }
         }
 
         public static IList<Cut_ListData> ToResultModelLst(IList<ListData> lst)
         {
             IList<Cut_ListData> result = new List<Cut_ListData>();
-            foreach (ListData cnf in lst)
-                result.Add((Cut_ListData)cnf);
+            foreach (ListData data in lst)
+                result.Add((Cut_ListData)data);
             return result;
         }
         private void menuFile_Click(object sender, RoutedEventArgs e)
         {
-            var temp = sender as MenuItem;
-            switch (temp.Name)
+            var menuItem = sender as MenuItem;
+            switch (menuItem.Name)
             {
                 // Save has no case of its own. Its Click bubbles to the File item, whose handler
                 // arrives here with sender menuFile.
@@ -1247,7 +1242,7 @@ namespace DT_195
 
         private void btnSetting_Click(object sender, RoutedEventArgs e)
         {
-            var task = Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                 if (IsConnect)
                 {
@@ -1288,7 +1283,7 @@ namespace DT_195
 
         private void btnDownload_Click(object sender, RoutedEventArgs e)
         {
-            var task = Task.Factory.StartNew(() =>
+            Task.Factory.StartNew(() =>
             {
                 if (IsConnect)
                 {
