@@ -109,8 +109,8 @@ namespace DT_195
         private List<int> CurrentCurveList = new List<int>();
 
         /// <summary>
-        /// Member values double as dataList indices and as the case labels in LoadData's switch, so
-        /// reordering breaks both.
+        /// Member values double as dataList indices. ZedControl1_MouseMove lists the row collections
+        /// in this order, so reordering breaks it.
         /// </summary>
         public enum NameIndex
         {
@@ -532,22 +532,18 @@ namespace DT_195
         private void chkData_Checked(object sender, RoutedEventArgs e)
         {
             FrameworkElement fe = sender as FrameworkElement;
-            int index = -1;
             Axis showedAxis = zedControl1.GraphPane.YAxis;
             switch (CurrentCurveList.Count)
             {
                 case 0: // 0個已選的項目。則啟用Y軸曲線
-                    index = 0;
                     showedAxis = zedControl1.GraphPane.YAxis;
                     break;
                 case 1: // 1個已選的項目。則啟用Y2軸曲線
-                    index = 1;
                     showedAxis = zedControl1.GraphPane.Y2Axis;
                     showedAxis.Scale.IsVisible = true;
                     showedAxis.MajorTic.IsOutside = true;
                     break;
                 case 2: // 2個已選的項目。則啟用Y3軸曲線
-                    index = 2;
                     showedAxis = zedControl1.GraphPane.YAxisList[1];
                     break;
                 // A fourth selection is refused. The checkbox is cleared with the Unchecked
@@ -602,7 +598,6 @@ namespace DT_195
         private void chkData_UnChecked(object sender, RoutedEventArgs e)
         {
             FrameworkElement fe = sender as FrameworkElement;
-            int tag = -1;
             Axis showedAxis = zedControl1.GraphPane.YAxis;
             switch (CurrentCurveList.Count)
             {
@@ -610,19 +605,16 @@ namespace DT_195
                 case 0: // 要控制的曲線項目為0時反選，則不動作
                     return;
                 case 1: // 選中項目數為1時反選，則只有Y軸曲線
-                    tag = 0;
                     showedAxis = zedControl1.GraphPane.YAxis;
                     zedControl1.GraphPane.CurveList[0].IsVisible = false;
                     break;
                 case 2: // 選中項目數為2時反選，則有Y和Y2軸曲線
-                    tag = 1;
                     showedAxis = zedControl1.GraphPane.Y2Axis;
                     zedControl1.GraphPane.CurveList[1].IsVisible = false;
                     showedAxis.Scale.IsVisible = false;
                     showedAxis.MajorTic.IsOutside = false;
                     break;
                 case 3: // 選中項目數為3時反選，則有Y、Y2和Y3軸曲線
-                    tag = 2;
                     showedAxis = zedControl1.GraphPane.YAxisList[1];
                     zedControl1.GraphPane.CurveList[2].IsVisible = false;
                     showedAxis.IsVisible = false;
@@ -691,10 +683,10 @@ namespace DT_195
                 String min = "OL";
                 switch (CurrentCurveList[i])
                 {
-                    case 0:// CurveList[i]项的新数据源
+                    case (int)NameIndex.VPeak:// CurveList[i]项的新数据源
                         // CurveList[i] is rebound to whichever quantity now sits at position i, so
                         // slots shift after an uncheck.
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[0];
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.VPeak];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", nameVPeak, unitVPeak);
@@ -713,8 +705,8 @@ namespace DT_195
                         text += String.Format("{0},MIN:{1}{2},MAX:{3}{4}\r\n", 
                             nameVPeak, min, unitVPeak, max, unitVPeak);
                         break;
-                    case 1:// CurveList[i]项的新数据源
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[1];
+                    case (int)NameIndex.V:// CurveList[i]项的新数据源
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.V];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", nameV, unitV);
@@ -731,8 +723,8 @@ namespace DT_195
                         text += String.Format("{0},MIN:{1}{2},MAX:{3}{4}\r\n", 
                             nameV, min, unitV, max, unitV);
                         break;
-                    case 2:// CurveList[i]项的新数据源
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[2];
+                    case (int)NameIndex.IPeak:// CurveList[i]项的新数据源
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.IPeak];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", nameIPeak, unitIPeak);
@@ -749,8 +741,8 @@ namespace DT_195
                         text += String.Format("{0},MIN:{1}{2},MAX:{3}{4}\r\n", 
                             nameIPeak, min, unitIPeak, max, unitIPeak);
                         break;
-                    case 3:// CurveList[i]项的新数据源
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[3];
+                    case (int)NameIndex.I:// CurveList[i]项的新数据源
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.I];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", nameI, unitI);
@@ -767,8 +759,8 @@ namespace DT_195
                         text += String.Format("{0},MIN:{1}{2},MAX:{3}{4}\r\n",
                             nameI, min, unitI, max, unitI);
                         break;
-                    case 4:
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[4];
+                    case (int)NameIndex.KW:
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.KW];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", nameKW, unitKW);
@@ -785,8 +777,8 @@ namespace DT_195
                         text += String.Format("{0},MIN:{1}{2},MAX:{3}{4}\r\n",
                             nameKW, min, unitKW, max, unitKW);
                         break;
-                    case 5:
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[5];
+                    case (int)NameIndex.kVA:
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.kVA];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", namekVA, unitkVA);
@@ -803,8 +795,8 @@ namespace DT_195
                         text += String.Format("{0},MIN:{1}{2},MAX:{3}{4}\r\n",
                             namekVA, min, unitkVA, max, unitkVA);
                         break;
-                    case 6:
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[6];
+                    case (int)NameIndex.KWh:
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.KWh];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", nameKWh, unitKWh);
@@ -821,8 +813,8 @@ namespace DT_195
                         text += String.Format("{0},MIN:{1}{2},MAX:{3}{4}\r\n",
                             nameKWh, min, unitKWh, max, unitKWh);
                         break;
-                    case 7:
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[7];
+                    case (int)NameIndex.PF:
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.PF];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", namePF, unitPF);
@@ -839,8 +831,8 @@ namespace DT_195
                         text += String.Format("{0},MIN:{1}{2},MAX:{3}{4}\r\n",
                             namePF, min, unitPF, max, unitPF);
                         break;
-                    case 8:
-                        zedControl1.GraphPane.CurveList[i].Points = dataList[8];
+                    case (int)NameIndex.Hz:
+                        zedControl1.GraphPane.CurveList[i].Points = dataList[(int)NameIndex.Hz];
                         // 此项的图例标签
                         zedControl1.GraphPane.CurveList[i].Tag =
                             String.Format("{0}({1})", nameHz, unitHz);
