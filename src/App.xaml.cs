@@ -71,8 +71,7 @@ namespace DT_195
         private static void ActivateOtherWindow()
         {
             // The running window's title is what FindWindow matches.
-            MainWindow mmw = (MainWindow)Current.MainWindow;
-            string title = mmw.Title;
+            string title = Current.MainWindow.Title;
             IntPtr mainWindow = FindWindow(null, title);
             if (mainWindow != IntPtr.Zero)
             {
@@ -120,17 +119,17 @@ namespace DT_195
         #region language setting
         public static void UpdateCulture(string LanguageType)
         {
-            var s1 = new List<ResourceDictionary>();
+            var dictionaries = new List<ResourceDictionary>();
             foreach (ResourceDictionary item in Application.Current.Resources.MergedDictionaries)
             {
-                s1.Add(item);
+                dictionaries.Add(item);
             }
             // The first two characters pick the folder: "en-US" gives .../Resource/en/en-US.xaml;
             // a shorter string throws.
             string requestedCulture = string.Format("pack://application:,,,/Resource/{0}/{1}.xaml", LanguageType.Substring(0, 2), LanguageType);
             // Every merged dictionary needs a Source or this lookup throws; a culture not already
             // merged changes nothing.
-            ResourceDictionary resourceDictionary = s1.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
+            ResourceDictionary resourceDictionary = dictionaries.FirstOrDefault(d => d.Source.OriginalString.Equals(requestedCulture));
             if (resourceDictionary != null)
             {
                 // If we have the requested resource, remove it and add it again at the end

@@ -243,11 +243,8 @@ namespace DT_195
                 return false;
             }
 
-            if (index != 0)
-            {
-                if (index > 0)
-                    m_buffer.RemoveRange(0, index);
-            }
+            if (index > 0)
+                m_buffer.RemoveRange(0, index);
 
             int dataLen = this.GetLength();
 

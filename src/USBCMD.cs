@@ -27,8 +27,8 @@ namespace DT_195
         }
         public static byte[] SetDataTime(DateTime time)
         {
-            // Only the last two year digits are sent, e.g. 2024 % 1000 = 24, then 24 % 100 = 24.
-            byte year = (byte)(time.Year % 1000 % 100);
+            // Only the last two year digits are sent, e.g. 24 for 2024.
+            byte year = (byte)(time.Year % 100);
             byte month = (byte)(time.Month);
             byte day = (byte)(time.Day);
             byte hour = (byte)(time.Hour);
