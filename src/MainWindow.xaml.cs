@@ -388,8 +388,6 @@ namespace DT_195
 
         private void MainWindow_OnReceiveData(byte[] readBuff)
         {
-            int dataLength = readBuff.Length - 7;
-
             // Byte 6 carries the command code; payload bytes start at offset 7.
             byte Cmd = readBuff[6];
             meterParser2.meterData.Cmd = Cmd;
@@ -800,7 +798,7 @@ namespace DT_195
                     var msg = this.FindResource("msgNotFound") as string;
                     DisplayMsg(MsgType.Status, msg);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                 }
             }
